@@ -213,7 +213,7 @@ namespace _x3ex
                     // it is held until the missing player appears, so hit counts never refer to
                     // players that do not exist yet. An event whose player never appears stays
                     // cached until clearData.
-                    if (Players.ContainsKey((UInt32)PlayerEvent.TagByID) && Players.ContainsKey((UInt32)PlayerEvent.TagOnID))
+                    if (Players.ContainsKey(PlayerEvent.TagByID) && Players.ContainsKey(PlayerEvent.TagOnID))
                     {
                         updatePlayerHits(PlayerEvent);
 
@@ -239,7 +239,7 @@ namespace _x3ex
                 foreach (DeviceEventData DevEvent in NewDeviceEvents)
                 {
                     // Device events only need the tagging player to be known.
-                    if (Players.ContainsKey((UInt32)DevEvent.TagByID))
+                    if (Players.ContainsKey(DevEvent.TagByID))
                     {
                         DeviceEventQueue.Add(DevEvent);
                         continue;
@@ -338,7 +338,7 @@ namespace _x3ex
             // example, with aliases mapped to A, A and B, the result is A. A tie goes to the name
             // seen first in dictionary order. With no mapped players, the result is null and the
             // arena name is kept.
-            var result = Players.Where(x => x.Value.TeamID == Team && x.Value.CustomTeamName != null).Select(x => x.Value.CustomTeamName).Select(s => s)
+            var result = Players.Where(x => x.Value.TeamID == Team && x.Value.CustomTeamName != null).Select(x => x.Value.CustomTeamName)
                                                              .GroupBy(g => g)
                                                              .Select(g => new { TeamName = g.Key, Count = g.Count() })
                                                              .OrderByDescending(c => c.Count)
@@ -484,16 +484,7 @@ namespace _x3ex
         {
             // Returns -1 if the player object is not the one stored in Players, because IndexOf
             // compares references. Equal ranks keep dictionary order.
-            List<sPlayerData> TmpPlayers = new List<sPlayerData>();
-
-            foreach (KeyValuePair<UInt32, sPlayerData> TmpPlayer in Players)
-            {
-                TmpPlayers.Add(TmpPlayer.Value);
-            }
-
-            uint TeamId = Player.TeamID;
-
-            return TmpPlayers.Where(P => P.TeamID == TeamId).OrderBy(x => x.Rank).ToList().IndexOf(Player);
+            return Players.Values.Where(P => P.TeamID == Player.TeamID).OrderBy(x => x.Rank).ToList().IndexOf(Player);
         }
 
         /// <summary>

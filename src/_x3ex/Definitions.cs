@@ -73,32 +73,27 @@ namespace _x3ex
                     // child throws here.
                     if (node["TYPE"].InnerText == "Player_On_Player")
                     {
-                        var Ev = PlayerEventData.FromXMLNode(node);
-                        PlayerEvents.Add(Ev);
+                        PlayerEvents.Add(PlayerEventData.FromXMLNode(node));
                     }
 
                     if (node["TYPE"].InnerText == "Player_On_Base_Hit")
                     {
-                        var Ev = DeviceEventData.FromXMLNode(node);
-                        DeviceEvents.Add(Ev);
+                        DeviceEvents.Add(DeviceEventData.FromXMLNode(node));
                     }
 
                     if (node["TYPE"].InnerText == "Player_On_Base_Destroy")
                     {
-                        var Ev = DeviceEventData.FromXMLNode(node);
-                        DeviceEvents.Add(Ev);
+                        DeviceEvents.Add(DeviceEventData.FromXMLNode(node));
                     }
 
                     if (node["TYPE"].InnerText == "Player_Referee_Warning")
                     {
-                        var Ev = RefereeEventData.FromXMLNode(node);
-                        RefereeEvents.Add(Ev);
+                        RefereeEvents.Add(RefereeEventData.FromXMLNode(node));
                     }
 
                     if (node["TYPE"].InnerText == "Player_Referee_Termination")
                     {
-                        var Ev = RefereeEventData.FromXMLNode(node);
-                        RefereeEvents.Add(Ev);
+                        RefereeEvents.Add(RefereeEventData.FromXMLNode(node));
                     }
                 }
 
@@ -337,14 +332,12 @@ namespace _x3ex
         {
             int PixelSize = 128;
 
-            int height = PixelSize;
-            int width = PixelSize;
             // With one bit per pixel, a 128-pixel row needs 128/8 = 16 bytes, so the buffer is 128
             // * 16 = 2048 bytes. Every byte is zero, so every pixel uses palette entry 0, which is
             // transparent.
             int stride = PixelSize / 8;
 
-            byte[] pixels = new byte[height * stride];
+            byte[] pixels = new byte[PixelSize * stride];
 
             BitmapPalette myPalette = new BitmapPalette(new List<Color> { Colors.Transparent });
 
