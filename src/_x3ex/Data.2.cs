@@ -463,7 +463,7 @@ namespace _x3ex
         {
             // Max and Min throw InvalidOperationException when there are no players, for example
             // right after clearData.
-            return Players.Max(Score => Score.Value.Score);
+            return Players.Max(P => P.Value.Score);
         }
 
         /// <summary>
@@ -472,7 +472,7 @@ namespace _x3ex
         /// <returns>The value of the min player score</returns>
         public int getMinPlayerScore()
         {
-            return Players.Min(Score => Score.Value.Score);
+            return Players.Min(P => P.Value.Score);
         }
 
         /// <summary>

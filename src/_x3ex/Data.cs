@@ -91,11 +91,11 @@ namespace _x3ex
         /// </summary>
         public void checkHitCount()
         {
-            int a = (TaggedByBa + TaggedByFr + TaggedByLs + TaggedByRs + TaggedByPh);
-            int b = (TaggedOnBa + TaggedOnFr + TaggedOnLs + TaggedOnRs + TaggedOnPh);
+            int TaggedBySum = (TaggedByBa + TaggedByFr + TaggedByLs + TaggedByRs + TaggedByPh);
+            int TaggedOnSum = (TaggedOnBa + TaggedOnFr + TaggedOnLs + TaggedOnRs + TaggedOnPh);
 
             // uint and int are compared as long, so a negative sum never equals a tally.
-            if (TagsBy != a || TagsOn != b)
+            if (TagsBy != TaggedBySum || TagsOn != TaggedOnSum)
             {
                 // Once the flag is set the counter stays at 6.
                 if (HitCountErrors > 5) { HitCountMissedEvent = true; }
