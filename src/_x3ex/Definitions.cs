@@ -410,7 +410,7 @@ namespace _x3ex
             Game.Time = 0;
             Game.Duration = 0;
             Game.NumPlayers = 0;
-            Game.Type = 0;
+            Game.Type = GAME_TYPE_SOLO;
             Game.State = 0;
         }
 

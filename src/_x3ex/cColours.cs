@@ -207,7 +207,7 @@ namespace _x3ex
         {
             //could not use FindResource("Black") from brushes.xaml , so harcoded black color in
             Color color1 = InputBrush.Color;
-            Color color2 = Color.FromArgb(255, 0, 0, 0);
+            Color color2 = Colors.Black;
             double a1 = (double)color1.A / 255;
             double r1 = (double)color1.R / 255;
             double g1 = (double)color1.G / 255;
